@@ -1,6 +1,5 @@
 using CsvHelper;
 using CsvHelper.Configuration;
-using SolviTro.Model;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -4,7 +4,6 @@ using System.Linq;
 using OfficeOpenXml;
 using System.IO;
 using System.Windows.Forms;
-using SolviTro.Model;
 using System.Data;
 using System.Text.RegularExpressions;
 
