@@ -72,7 +72,7 @@ namespace SolviTro.Module
         {
             try
             {
-                using (StreamReader sr = new StreamReader(csvFilePath, System.Text.Encoding.GetEncoding("UTF8")))
+                using (StreamReader sr = new StreamReader(csvFilePath, System.Text.Encoding.UTF8))
                 using (var csv = new CsvReader(sr, CultureInfo.InvariantCulture, false))
                 {
                     // ibookにカスタムクラスマッピングを登録

@@ -17,11 +17,11 @@ namespace SolviTro.Module
         // 引数はBnoのstring型変数
         public static string ConvertNumber(string originalNumber)
         {
-            // 4文字目以降を取得して数値に変換し、+1する
-            int numberPart = int.Parse(originalNumber.Substring(3));
-            // Digits are read from the fourth character on, but only the first two characters are
-            // kept. For example, "24-0012" becomes "240013". D4 is a minimum width, so 9999
-            // becomes "10000". A non-numeric tail makes int.Parse throw.
+            // 3文字目以降を取得して数値に変換し、+1する
+            int numberPart = int.Parse(originalNumber.Substring(2));
+            // The first two characters are the fiscal year and the rest is the serial. For
+            // example, "241000" becomes "241001". D4 is a minimum width, so 9999 becomes "10000".
+            // A non-numeric tail makes int.Parse throw.
             numberPart += 1;
             // 4桁の文字列に変換し、足りない部分は0で補う
             string newNumberPart = numberPart.ToString("D4");
@@ -229,8 +229,8 @@ namespace SolviTro.Module
 
         public static string ConvertUpperCaseNumbersToLowercase(string input)
         {
-            // Maps each of １–９ to its ASCII digit by code-point offset, so "２３" becomes "23".
-            return Regex.Replace(input, "[１-９]", match => ((char)(match.Value[0] - '１' + '1')).ToString());
+            // Maps each of ０–９ to its ASCII digit by code-point offset, so "１０" becomes "10".
+            return Regex.Replace(input, "[０-９]", match => ((char)(match.Value[0] - '０' + '0')).ToString());
         }
 
         public static string[] ExtractSquareMeters(string input)
