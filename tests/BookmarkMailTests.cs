@@ -31,7 +31,7 @@ namespace Tests
             return new Bookmark { Title = title, Url = "http://example.com/?a=1&b=2", Hierarchy = "[仕事][道具]", Description = "説明 <x>", Hits = 3, Preferred = true, IsBookmark = true };
         }
 
-        private static string Store(GMailAdapterEx gmail, Bookmark book)
+        public static string Store(GMailAdapterEx gmail, Bookmark book)
         {
             string id = string.Empty;
             GBookmark.Create(gmail, "alice@gmail.com", "alice@gmail.com", "", "", "ALTAVEL" + DateTime.Now.Ticks, false, book.ToXml(), ref id);
@@ -39,7 +39,7 @@ namespace Tests
             return id;
         }
 
-        private static Bookmark[] Listed()
+        public static Bookmark[] Listed()
         {
             var list = new ArrayList();
             Assert.True(GBookmark.GetMails(User, Password, "ALTAVEL", list));

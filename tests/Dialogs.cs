@@ -56,7 +56,9 @@ namespace Tests
                         failure = failure ?? ex;
                     }
                     // A dialog is closed through its own button where it has one, as a user would.
-                    Button button = dialog.Controls.OfType<Button>().FirstOrDefault(b => b.DialogResult == result);
+                    // Mono's message box gives its No button the Cancel result, so the text decides first.
+                    Button button = dialog.Controls.OfType<Button>().FirstOrDefault(b => b.Text == result.ToString())
+                        ?? dialog.Controls.OfType<Button>().FirstOrDefault(b => b.DialogResult == result);
                     if (button != null)
                         button.PerformClick();
                     else if (result != DialogResult.None)
@@ -87,6 +89,8 @@ namespace Tests
         // A message box keeps its text in a private string field rather than in a control.
         private static IEnumerable<string> Texts(Form form)
         {
+            foreach (Control control in form.Controls)
+                yield return control.Text;
             for (Type t = form.GetType(); t != typeof(Form); t = t.BaseType)
             {
                 foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))

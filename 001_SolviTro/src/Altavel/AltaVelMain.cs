@@ -602,10 +602,10 @@ namespace Altavel
 
 				Bookmark book = (Bookmark)manager[i];
 				
-				// A hierarchy string is a run of bracketed segments, such as "[Work][Tools]",
-				// which yields Work and then Tools. Only word characters match, so a segment
-				// containing spaces or punctuation is not picked up.
-				Regex r = new Regex(@"\[(?<s>\w+)\]", RegexOptions.Compiled);
+				// A hierarchy string is a run of bracketed segments, such as "[Work][Web Dev]",
+				// which yields Work and then Web Dev. A segment is anything up to its closing
+				// bracket.
+				Regex r = new Regex(@"\[(?<s>[^\]]+)\]", RegexOptions.Compiled);
 
 				Match m = r.Match(book.Hierarchy);
 
@@ -892,7 +892,7 @@ namespace Altavel
 				string user = m_user + "@gmail.com";
 				// The account address is used as both sender and recipient. The label name plus
 				// the current tick count keeps each created message distinct.
-				GBookmark.Create(mail, user, user, string.Empty, string.Empty, ALTAVEL_LABEL + System.DateTime.Now.Ticks, false, book.ToXml(), out WebAdress);
+				GBookmark.Create(mail, user, user, string.Empty, string.Empty, ALTAVEL_LABEL + System.DateTime.Now.Ticks, false, book.ToXml(), ref WebAdress);
 				if (WebAdress.Length > 0)
 				{
 					GBookmark.ApplyLabel(mail, ALTAVEL_LABEL, WebAdress);
@@ -1522,8 +1522,8 @@ namespace Altavel
 			if (book1 == null || book2 == null) 
 				return 0;
 
-			// Arguments are reversed so the most recent LastAccess comes first.
-			return book2.LastAccess.CompareTo(book1.LastAccess);
+			// Arguments are reversed so the most recent Creation comes first.
+			return book2.Creation.CompareTo(book1.Creation);
 		}
 
 		private int compareHits(TreeNode node1, TreeNode node2)
