@@ -77,9 +77,7 @@ namespace Johnvey.GmailAgent
             Mail mail = Load(id);
             if (mail == null)
                 return string.Empty;
-            var text = new StringBuilder();
-            foreach (var header in mail.Headers)
-                text.Append(header.Key + ": " + header.Value + "\r\n");
+            var text = new StringBuilder(HeaderLines(mail));
             text.Append("Content-Type: text/plain; charset=UTF-8\r\nContent-Transfer-Encoding: quoted-printable\r\n\r\n");
             return text.Append(QuotedPrintable(mail.Body)).ToString();
         }
@@ -160,10 +158,13 @@ namespace Johnvey.GmailAgent
 
         private void Save(Mail mail)
         {
-            var text = new StringBuilder("X-Labels: " + string.Join(",", mail.Labels) + "\r\n");
-            foreach (var header in mail.Headers)
-                text.Append(header.Key + ": " + header.Value + "\r\n");
+            var text = new StringBuilder("X-Labels: " + string.Join(",", mail.Labels) + "\r\n" + HeaderLines(mail));
             File.WriteAllText(PathOf(mail.Id), text.Append("\r\n").Append(mail.Body).ToString(), new UTF8Encoding(false));
+        }
+
+        private static string HeaderLines(Mail mail)
+        {
+            return string.Concat(mail.Headers.Select(header => header.Key + ": " + header.Value + "\r\n"));
         }
 
         // Printable ASCII but "=" stays as it is, everything else becomes =XX of its UTF-8 bytes,
