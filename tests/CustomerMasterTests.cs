@@ -2,6 +2,7 @@ using SolviTro;
 using System;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using OfficeOpenXml;
 using Xunit;
@@ -10,21 +11,25 @@ namespace Tests
 {
     /// <summary>
     /// The program reads Data/マスタ.xlsx beside its executable. In a test run that executable is
-    /// the test host, so the workbook is laid there for the run and taken away after it.
+    /// the test host, so the workbook is laid there for the run and taken away after it. Mono keeps
+    /// user settings under XDG_DATA_HOME: a new folder for the run starts it as a new install.
     /// </summary>
     public sealed class ProgramFolder : IDisposable
     {
         public static readonly string Data = Path.Combine(Application.StartupPath, "Data");
         private readonly bool created = !Directory.Exists(Data);
+        private readonly string home = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
 
         public ProgramFolder()
         {
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Dialogs.NewFolder());
             Directory.CreateDirectory(Data);
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "マスタ.xlsx"), Path.Combine(Data, "マスタ.xlsx"), true);
         }
 
         public void Dispose()
         {
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
             if (created)
                 Directory.Delete(Data, true);
         }
@@ -136,25 +141,68 @@ namespace Tests
             }
         }
 
+        // Each start runs SolviTro.exe in an application domain of its own, so the bounds come
+        // back only through SolviTro.exe.config and the user settings file that it saves.
         [Fact]
-        public void TheListReopensWhereItWasClosed()
+        public void TheListReopensWhereItWasClosedAfterARestart()
         {
-            OpenList("btnKkyakuDisp", f =>
+            var bounds = new Rectangle(40, 50, 700, 400);
+            Assert.NotEqual(bounds, Start(bounds));
+            Assert.Equal(bounds, Start(Rectangle.Empty));
+        }
+
+        private static Rectangle Start(Rectangle bounds)
+        {
+            AppDomain domain = AppDomain.CreateDomain("SolviTro", null, AppDomain.CurrentDomain.BaseDirectory, null, false);
+            try
             {
-                f.Location = new Point(40, 50);
-                f.Size = new Size(700, 400);
-                return DialogResult.Cancel;
-            }).Dispose();
-            Point location = Point.Empty;
-            Size size = Size.Empty;
-            OpenList("btnKkyakuDisp", f =>
+                var run = (ProgramRun)domain.CreateInstanceAndUnwrap(typeof(ProgramRun).Assembly.FullName, typeof(ProgramRun).FullName);
+                return run.Start(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SolviTro.exe"), bounds);
+            }
+            finally
             {
-                location = f.Location;
-                size = f.Size;
-                return DialogResult.Cancel;
-            }).Dispose();
-            Assert.Equal(new Point(40, 50), location);
-            Assert.Equal(new Size(700, 400), size);
+                AppDomain.Unload(domain);
+            }
+        }
+    }
+
+    public sealed class ProgramRun : MarshalByRefObject
+    {
+        // Runs the program; once its main form is up, opens the customer list, moves it to bounds
+        // unless they are empty and quits. Returns the bounds the list opened with.
+        public Rectangle Start(string exe, Rectangle bounds)
+        {
+            Rectangle opened = Rectangle.Empty;
+            string failure = null;
+            EventHandler idle = null;
+            idle = (s, e) =>
+            {
+                frmMain main = Application.OpenForms.OfType<frmMain>().FirstOrDefault();
+                if (main == null)
+                    return;
+                Application.Idle -= idle;
+                try
+                {
+                    Dialogs.Answer(() => Dialogs.Field<Button>(main, "btnKkyakuDisp").PerformClick(), f =>
+                    {
+                        opened = f.Bounds;
+                        if (!bounds.IsEmpty)
+                            f.Bounds = bounds;
+                        return DialogResult.Cancel;
+                    });
+                }
+                catch (Exception ex)
+                {
+                    // Thrown out of the program's message loop it would open an error dialog.
+                    failure = ex.ToString();
+                }
+                main.Close();
+            };
+            Application.Idle += idle;
+            AppDomain.CurrentDomain.ExecuteAssembly(exe);
+            if (failure != null)
+                throw new InvalidOperationException(failure);
+            return opened;
         }
     }
 }
