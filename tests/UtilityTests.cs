@@ -53,6 +53,7 @@ namespace Tests
             Assert.Throws<InvalidOperationException>(() => KTBookUtility.GetSecondParenthesesContentAsDecimal("（面積）（広い）", 2));
             Assert.Equal("abc", KTBookUtility.GetNonParenthesisText("（注）abc "));
             Assert.Equal(new[] { "山田", "" }, KTBookUtility.GetStringsBetween("氏名:山田;住所:東京", new[] { "", "", "氏名:", ";", "", "", "住所:", "。" }));
+            Assert.Equal(new[] { "", "山田邸" }, KTBookUtility.GetStringsBetween("物件名：山田邸　所在地：東京都千代田区　用途", new[] { "構造", "", "構造：", "　用途", "", "", "物件名：", "　所在地" }));
             Assert.Equal("10 23", KTBookUtility.ConvertUpperCaseNumbersToLowercase("１０ ２３"));
             Assert.Equal(new[] { "120.5", "80" }, KTBookUtility.ExtractSquareMeters("建築面積120.5㎡ 延床80 ㎡"));
             Assert.Equal(new[] { "a", "" }, KTBookUtility.GetStringsInParentheses("（a）（）"));

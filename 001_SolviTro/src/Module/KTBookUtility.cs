@@ -210,11 +210,12 @@ namespace SolviTro.Module
 
             for (int i = 0; i < queries.Length; i += 4)
             {
-                int s = text.IndexOf(queries[i + 2]) + queries[i + 2].Length;
+                int f = text.IndexOf(queries[i + 2]);
+                int s = f + queries[i + 2].Length;
                 int e = text.IndexOf(queries[i + 3]);
 
-                // An end marker at position 0 counts as not found, and the result is "".
-                if (s > 0 && e > 0)
+                // A missing start marker, or an end marker at position 0, counts as not found, and the result is "".
+                if (f >= 0 && s > 0 && e > 0)
                 {
                     result[i / 4] = text.Substring(s, e - s);
                 }
