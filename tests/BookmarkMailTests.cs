@@ -83,7 +83,8 @@ namespace Tests
             Assert.Single(byUser);
 
             string second = string.Empty;
-            Assert.True(GBookmark.Create(User, Password, "alice@gmail.com", "alice@gmail.com", "", "", "s", false, Sample("二つ目").ToXml(), ref second));
+            Assert.True(GBookmark.Create(User, Password, "alice@gmail.com", "alice+books@gmail.com", "", "", "s", false, Sample("二つ目").ToXml(), ref second));
+            Assert.Contains("To: alice+books@gmail.com\r\n", File.ReadAllText(Path.Combine(Environment.GetEnvironmentVariable("GMAILAGENT_STORE"), User, second + ".eml")));
             Assert.True(GBookmark.ApplyLabel(User, Password, "ALTAVEL", second));
             Assert.Equal(new[] { "二つ目", "日本語のタイトル" }, Listed().Select(b => b.Title));
         }

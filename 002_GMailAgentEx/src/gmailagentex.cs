@@ -334,7 +334,7 @@ namespace GMailAgentEx
 
 			string fp = base.Session.Fingerprint;
           
-			Uri currentUri = new Uri(@"https://mail.google.com/mail?view=tl&search=cat&start="+start+"&cat=" + label + "&tlt=" + timeStamp + "&fp=" + fp + "&zx=" + base.MakeUniqueUrl());
+			Uri currentUri = new Uri(@"https://mail.google.com/mail?view=tl&search=cat&start="+start+"&cat=" + HttpUtility.UrlEncode(label) + "&tlt=" + timeStamp + "&fp=" + fp + "&zx=" + base.MakeUniqueUrl());
 
 			try 
 			{
@@ -356,13 +356,15 @@ namespace GMailAgentEx
 				return false;
 			}
 
+			int held = reinit ? 0 : base.Session.Threads.Count;
 			base.ParseDataPack(reinit);
 			base.Session.LastRefreshTime = DateTime.Now;
 			// The server may return only part of the label in one response. While the session
-			// reports more messages than threads held, the label is fetched again from the current
-			// count with reinit false, so later pages add to the list instead of replacing it.
+			// reports more messages than threads held and the last page added threads, the label
+			// is fetched again from the current count with reinit false, so later pages add to the
+			// list instead of replacing it.
 			int more = base.Session.TotalMessages - base.Session.Threads.Count;
-			if(more > 0)
+			if(more > 0 && base.Session.Threads.Count > held)
 			{
 				return GetMailsFromLabel(label, bForceRefresh, base.Session.Threads.Count, false);
 			}
@@ -372,9 +374,8 @@ namespace GMailAgentEx
 
 		public bool CreateMail(string from, string to, string cc, string bcc, string subject, bool ishtml, string body)
 		{
-			// Only the subject and body are URL-encoded; from, to, cc and bcc are sent as given.
 			// This throws if the session has no GMAIL_AT cookie.
-			string postString = "from=" + from + "&to=" + to + "&cc=" + cc + "&bcc=" + bcc + "&subject= " + HttpUtility.UrlEncode(subject) + "&ishtml=" + ishtml.ToString() + "&msgbody=" + HttpUtility.UrlEncode(body) + "&at=" + base.Session.Cookies["GMAIL_AT"].Value + "&cmid=1&view=sm";
+			string postString = "from=" + HttpUtility.UrlEncode(from) + "&to=" + HttpUtility.UrlEncode(to) + "&cc=" + HttpUtility.UrlEncode(cc) + "&bcc=" + HttpUtility.UrlEncode(bcc) + "&subject=" + HttpUtility.UrlEncode(subject) + "&ishtml=" + ishtml.ToString() + "&msgbody=" + HttpUtility.UrlEncode(body) + "&at=" + base.Session.Cookies["GMAIL_AT"].Value + "&cmid=1&view=sm";
 			Uri currentUri = new Uri("https://mail.google.com/mail/?&ik=" + HttpUtility.UrlEncode(base.Session.IdentificationKey) + "&cmid=2&autosave=0&cw=1&newatt=0&zx="+base.MakeUniqueUrl());
             
 			base.RawDataPackResponse = base.MakeWebRequest(currentUri, "POST",  "", postString, false);
@@ -420,9 +421,9 @@ namespace GMailAgentEx
 			string postString = "&act=" + action_codes[action];
 			if(action == GMailAdapterEx.GM_ACT_APPLYLABEL || action == GMailAdapterEx.GM_ACT_REMOVELABEL)
 			{
-				// The label text is appended straight after the action code with no separator or
-				// encoding, so the value sent is the code followed by the label name.
-				postString += param;
+				// The label text is appended straight after the action code with no separator, so
+				// the value sent is the code followed by the label name.
+				postString += HttpUtility.UrlEncode(param);
 			}
 			postString += "&at=" + base.Session.Cookies["GMAIL_AT"].Value;
 			// Trash-message works on a single message id ("m"); every other action targets a whole
