@@ -5,6 +5,7 @@ using System.Collections;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -77,10 +78,13 @@ namespace Tests
         [Fact]
         public void ConnectBuildsTheTreeAndAWrongPasswordLeavesItDisconnected()
         {
+            // A bookmark named as its folder, listed after the folder's own entry.
+            BookmarkMailTests.Store(GBookmark.GetMail(User, Password), Book("Work", "[Work]"));
             StoreSample();
             using (AltaVelMain main = Connect())
             {
-                Assert.Equal("Root,Work(Docs)", Shape(Tree(main).Nodes));
+                Assert.Equal("Root,Work(Docs,Work)", Shape(Tree(main).Nodes));
+                Assert.False(((Bookmark)Select(main, "Work").Tag).IsBookmark);
                 Assert.Equal("[Work]", ((Bookmark)Select(main, "Docs").Tag).Hierarchy);
                 Assert.True(Dialogs.Field<MenuItem>(main, "menuItemSave").Enabled);
             }
@@ -180,6 +184,10 @@ namespace Tests
                 Assert.Equal("Work(Root)", Shape(Tree(main).Nodes));
                 Assert.Equal(3, BookmarkMailTests.Listed().Length);
                 Save(main);
+
+                // Saving with no mail adapter fails, and the walk says so.
+                Type lookup = typeof(AltaVelMain).GetNestedType("LookupDelegate", BindingFlags.NonPublic);
+                Assert.False((bool)Dialogs.Call(main, "LookupTreeView", Select(main, "Work"), Delegate.CreateDelegate(lookup, main, "SaveTreeNode"), null));
             }
             Bookmark[] stored = BookmarkMailTests.Listed();
             Assert.Equal(new[] { "Root", "Work" }, stored.Select(b => b.Title).OrderBy(t => t));
@@ -195,6 +203,9 @@ namespace Tests
             using (AltaVelMain main = Connect())
             {
                 string shape = Shape(Tree(main).Nodes);
+                Dialogs.Field<SaveFileDialog>(main, "saveFileDialog1").FileName = Path.Combine(file, "none.xml");
+                Assert.Contains("Error occurs during export", Dialogs.Answer(() => Dialogs.Call(main, "saveFileDialog1_FileOk", main, new CancelEventArgs()), Ok)[0]);
+                Assert.True(Dialogs.Field<ContextMenu>(main, "m_menu").MenuItems[3].Enabled);
                 Dialogs.Field<SaveFileDialog>(main, "saveFileDialog1").FileName = file;
                 Assert.Contains("Export successful", Dialogs.Answer(() => Dialogs.Call(main, "saveFileDialog1_FileOk", main, new CancelEventArgs()), Ok)[0]);
                 Dialogs.Answer(() => Click(main, "menuItemDisconnect"), Yes);
@@ -213,6 +224,23 @@ namespace Tests
                 Assert.Contains("already exists !", asked[0]);
                 Assert.Equal(shape, Shape(Tree(main).Nodes));
             }
+        }
+
+        [Fact]
+        public void ImportKeepsPendingRemovalsAndTrashesWhatItReplacesAtSave()
+        {
+            StoreSample();
+            string file = Path.Combine(Dialogs.NewFolder(), "bookmarks.xml");
+            File.WriteAllText(file, "<export>" + Book("Root", "").ToXml() + "</export>");
+            using (AltaVelMain main = Connect())
+            {
+                Select(main, "Docs");
+                Dialogs.Answer(() => Click(main, "menuItemRemoveHierarchy"), Yes);
+                Dialogs.Field<OpenFileDialog>(main, "openFileDialog1").FileName = file;
+                Dialogs.Answer(() => Dialogs.Call(main, "openFileDialog1_FileOk", main, new CancelEventArgs()), Yes, Ok);
+                Save(main);
+            }
+            Assert.Equal(new[] { "Root", "Work" }, BookmarkMailTests.Listed().Select(b => b.Title).OrderBy(t => t));
         }
 
         [Fact]
@@ -287,6 +315,15 @@ namespace Tests
                 Assert.False(closing.Cancel);
             }
             Assert.Equal("Docs", BookmarkMailTests.Listed().Single().Title);
+
+            // A removal waiting for the save is a change too.
+            using (AltaVelMain main = Connect())
+            {
+                Select(main, "Docs");
+                Dialogs.Answer(() => Click(main, "menuItemRemoveHierarchy"), Yes);
+                Assert.Contains("Save before ?", Dialogs.Answer(() => Dialogs.Call(main, "AltaVelMain_Closing", main, new CancelEventArgs()), Yes)[0]);
+            }
+            Assert.Empty(BookmarkMailTests.Listed());
         }
 
         [Fact]

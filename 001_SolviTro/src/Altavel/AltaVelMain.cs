@@ -624,8 +624,8 @@ namespace Altavel
 						TreeNode newnode;
 						// A folder's own stored entry has its title as the last segment. The node
 						// for that segment then carries the loaded book instead of a placeholder
-						// folder.
-						if (name == book.Title)
+						// folder. A bookmark's hierarchy holds only its parents, so it never does.
+						if (!book.IsBookmark && name == book.Title)
 						{
 							newnode = new TreeNode(book.Title, 0, 0);
 							newnode.Tag = book;
@@ -720,7 +720,7 @@ namespace Altavel
 					}
 					else
 					{
-						if (name == book.Title)
+						if (!book.IsBookmark && name == book.Title)
 						{
 							// If a placeholder folder was created earlier, a later real entry for
 							// the same folder takes over its Tag.
@@ -759,6 +759,7 @@ namespace Altavel
 							{
 								case ReplaceForm.ReplaceButton.Replace:
 								{
+									m_NodeToDelete.Add(sameNameNode.Tag);
 									treeView1.Nodes.Remove(sameNameNode);
 									treeView1.Nodes.Add(newbook);
 								}
@@ -794,6 +795,7 @@ namespace Altavel
 							{
 								case ReplaceForm.ReplaceButton.Replace:
 								{
+									m_NodeToDelete.Add(sameNameNode.Tag);
 									parent.Nodes.Remove(sameNameNode);
 									parent.Nodes.Add(newbook);
 								}
@@ -905,17 +907,18 @@ namespace Altavel
 		}
 
 		/// <summary>
-		/// Visits the node first and then its children, depth first.
+		/// Visits the node first and then its children, depth first, every one of them; false when
+		/// fnApply returned false for any.
 		/// </summary>
 		private bool LookupTreeView(TreeNode node, LookupDelegate fnApply, object obj)
 		{
-			fnApply(node, obj);
+			bool result = fnApply(node, obj);
 			foreach (TreeNode n in node.Nodes)
 			{
 				if (!LookupTreeView(n, fnApply, obj))
-					return false;
+					result = false;
 			}
-			return true;
+			return result;
 		}
 
 		/// <summary>
@@ -1163,10 +1166,11 @@ namespace Altavel
 
 			// Each node's XML is written on its own line inside one <export> element. The text
 			// import reads back the <bookmark> elements.
-			StreamWriter sw = File.CreateText(this.saveFileDialog1.FileName);
+			StreamWriter sw = null;
 			bool error = true;
 			try
 			{				
+				sw = File.CreateText(this.saveFileDialog1.FileName);
 				sw.WriteLine("<export>");
 				foreach (TreeNode node in treeView1.Nodes)
 				{
@@ -1180,7 +1184,8 @@ namespace Altavel
 			}
 			finally
 			{
-				sw.Close();
+				if (sw != null)
+					sw.Close();
 			}
 			waitForm.Close();
 
@@ -1245,7 +1250,6 @@ namespace Altavel
 				fs.Close();
 			}
 
-			m_NodeToDelete.Clear();
 			Build(manager);
 			Sort();
 
@@ -1276,7 +1280,6 @@ namespace Altavel
 			_LoadFavoritesFromFolder(new DirectoryInfo(path), manager, string.Empty);
 			_LoadFavoritesFromPath(path, manager, string.Empty);
 
-			m_NodeToDelete.Clear();
 			Build(manager);
 			Sort();
 
@@ -1306,9 +1309,9 @@ namespace Altavel
 				book.IsBookmark = true;
 				AltaVel.IniFile ini = new AltaVel.IniFile(objFile.FullName);
 				book.Url = ini.IniReadValue("InternetShortcut", "URL");
-				// The title is the file name up to the first ".url". For example, "News.url" gives
-				// "News".
-				book.Title = objFile.Name.Substring(0, objFile.Name.IndexOf(".url"));
+				// The title is the file name up to the first ".url" in any case. For example,
+				// "News.url" gives "News".
+				book.Title = objFile.Name.Substring(0, objFile.Name.IndexOf(".url", StringComparison.OrdinalIgnoreCase));
 				book.Hierarchy = hierarchy;
 				manager.Add(book);
 			}
@@ -1399,11 +1402,13 @@ namespace Altavel
 			return result;
 		}
 		/// <summary>
-		/// IsNodeModified returns false for a modified book, so a stopped walk means something
-		/// changed. A node without a Tag is treated as unchanged.
+		/// Pending deletions count as a change. IsNodeModified returns false for a modified book,
+		/// so a stopped walk means something changed. A node without a Tag is treated as unchanged.
 		/// </summary>
 		private bool IsProjectModified()
 		{
+			if (m_NodeToDelete.Count > 0)
+				return true;
 			foreach (TreeNode node in treeView1.Nodes)
 			{
 				if (!LookupTreeView2(node, new LookupDelegate(this.IsNodeModified), null))
@@ -1429,6 +1434,7 @@ namespace Altavel
 				m_user = null;
 				m_password = null;
 				treeView1.Nodes.Clear();
+				m_NodeToDelete.Clear();
 				m_bookHold = null;
 				Refresh();
 			}
