@@ -70,6 +70,20 @@ namespace Tests
         }
 
         [Fact]
+        public void DoubleClickOnARowWithoutANameIsIgnored()
+        {
+            using (frmMain main = OpenList("btnKkyakuDisp", f =>
+            {
+                ((System.Data.DataTable)Grid(f).DataSource).Rows[Grid(f).CurrentRow.Index]["KSimei"] = DBNull.Value;
+                Dialogs.Call(f, "dataGridView1_DoubleClick", Grid(f), EventArgs.Empty);
+                return DialogResult.Cancel;
+            }))
+            {
+                Assert.Equal("", Dialogs.Field<TextBox>(main, "txtAdress").Text);
+            }
+        }
+
+        [Fact]
         public void SearchMatchesPartOfTheNameAndTakesPatternCharactersLiterally()
         {
             var counts = new System.Collections.Generic.List<int>();

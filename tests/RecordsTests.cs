@@ -173,6 +173,14 @@ namespace Tests
             Assert.False(new IBookManager(path).CheckNumberExists("240001"));
             var messages = Dialogs.Answer(() => manager.DeleteIBook("240001"), Ok);
             Assert.Contains("「240001」が見つかりませんでした", messages[0]);
+
+            // A ledger that is not there yet starts empty.
+            string missing = Path.Combine(folder, "新規.csv");
+            IBookManager fresh = null;
+            Dialogs.Answer(() => fresh = new IBookManager(missing), Ok);
+            Assert.False(fresh.CheckNumberExists("240001"));
+            fresh.AddIBook(new ibook { Bno = "240001" });
+            Assert.True(new IBookManager(missing).CheckNumberExists("240001"));
         }
 
         [Fact]

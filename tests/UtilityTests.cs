@@ -29,6 +29,12 @@ namespace Tests
                 Assert.Equal(3, EPPlusUtility.GetLastRow(sheet, 1));
                 Assert.Equal(3, EPPlusUtility.GetLastUsedRow(sheet));
                 Assert.Equal(2, sheet.GetColumnByName("物件名"));
+
+                // A styled header cell with no value is passed over.
+                ExcelWorksheet styled = package.Workbook.Worksheets.Add("書式");
+                styled.Cells["A1"].Style.Font.Bold = true;
+                styled.Cells["B1"].Value = "用途";
+                Assert.Equal(2, styled.GetColumnByName("用途"));
             }
             Assert.Equal("Z", EPPlusUtility.ColumnAdress(26));
             Assert.Equal("AZ", EPPlusUtility.ColumnAdress(52));
@@ -50,6 +56,7 @@ namespace Tests
             Assert.Equal("木造", KTBookUtility.GetTextInThirdParenthesis("（新築）（住宅）（木造）"));
             Assert.Equal("3番目の括弧が見つかりませんでした。", KTBookUtility.GetTextInThirdParenthesis("（新築）"));
             Assert.Equal(1234m, KTBookUtility.GetSecondParenthesesContentAsDecimal("（面積）（1,234）", 2));
+            Assert.Equal(5m, KTBookUtility.GetSecondParenthesesContentAsDecimal("（5）", 1));
             Assert.Throws<InvalidOperationException>(() => KTBookUtility.GetSecondParenthesesContentAsDecimal("（面積）（広い）", 2));
             Assert.Equal("abc", KTBookUtility.GetNonParenthesisText("（注）abc "));
             Assert.Equal(new[] { "山田", "" }, KTBookUtility.GetStringsBetween("氏名:山田;住所:東京", new[] { "", "", "氏名:", ";", "", "", "住所:", "。" }));
@@ -89,6 +96,7 @@ namespace Tests
             Assert.Equal(2024, new DateTime(2024, 4, 1).FiscalYear());
             Assert.Equal("令和元年5月1日", MyUtility.GetJapaneseDate(new DateTime(2019, 5, 1)));
             Assert.Equal("平成31年4月30日", MyUtility.GetJapaneseDate(new DateTime(2019, 4, 30)));
+            Assert.Equal("大正9年1月1日", MyUtility.GetJapaneseDate(new DateTime(1920, 1, 1)));
             Assert.Equal("", MyUtility.ConvertToJapaneseEra(null));
             Assert.Equal("未定", MyUtility.ConvertToJapaneseEra("未定"));
             Assert.StartsWith("令和", MyUtility.ConvertToJapaneseEra("2024/4/1"));

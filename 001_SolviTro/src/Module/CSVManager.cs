@@ -37,7 +37,7 @@ namespace SolviTro.Module
             }
             catch (Exception ex)
             {
-                Console.WriteLine("CSVの読み込み中にエラーが発生しました: " + ex.Message);
+                MessageBox.Show("CSVの読み込み中にエラーが発生しました: " + ex.Message);
             }
 
             return data;
@@ -63,7 +63,7 @@ namespace SolviTro.Module
             }
             catch (Exception ex)
             {
-                Console.WriteLine("CSVの読み込み中にエラーが発生しました: " + ex.Message);
+                MessageBox.Show("CSVの読み込み中にエラーが発生しました: " + ex.Message);
             }
 
             return false;
@@ -113,7 +113,7 @@ namespace SolviTro.Module
             }
             catch (Exception ex)
             {
-                Console.WriteLine("CSVへのカテゴリーの追加中にエラーが発生しました: " + ex.Message);
+                MessageBox.Show("CSVへのカテゴリーの追加中にエラーが発生しました: " + ex.Message);
             }
         }
 
@@ -134,7 +134,7 @@ namespace SolviTro.Module
             }
             catch (Exception ex)
             {
-                Console.WriteLine("CSVのカテゴリーの更新中にエラーが発生しました: " + ex.Message);
+                MessageBox.Show("CSVのカテゴリーの更新中にエラーが発生しました: " + ex.Message);
             }
         }
 
@@ -155,7 +155,7 @@ namespace SolviTro.Module
             }
             catch (Exception ex)
             {
-                Console.WriteLine("CSVからのカテゴリーの削除中にエラーが発生しました: " + ex.Message);
+                MessageBox.Show("CSVからのカテゴリーの削除中にエラーが発生しました: " + ex.Message);
             }
         }
     }

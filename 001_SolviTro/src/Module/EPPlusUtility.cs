@@ -123,7 +123,7 @@ namespace SolviTro.Module
         public static int GetColumnByName(this ExcelWorksheet ws, string columnName)
         {
             if (ws == null) throw new System.ArgumentNullException(nameof(ws));
-            return ws.Cells["1:1"].First(c => c.Value.ToString() == columnName).Start.Column;
+            return ws.Cells["1:1"].First(c => c.Value?.ToString() == columnName).Start.Column;
         }
     }
 }

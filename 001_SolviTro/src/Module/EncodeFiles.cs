@@ -209,7 +209,7 @@ namespace SolviTro.Module
 
             while (true)
             {
-                int encodeBufferSize = srcStream.Read(encodeBuffer, 0, encodeBuffer.Length);
+                int encodeBufferSize = ReadFully(srcStream, encodeBuffer, encodeBuffer.Length);
                 for (int i = 0; i < encodeBufferSize; i++)
                 {
                     encodeBuffer[i] ^= anotherSaltKey[i]; // 暗号化処理用の暗号化キーによる排他的論理和で簡易暗号化
@@ -230,6 +230,20 @@ namespace SolviTro.Module
         #region 復号化関連
 
         /// <summary>
+        /// ストリームから count バイトを読み切る。返すのは読めたバイト数で、終端ではそれより少ない
+        /// </summary>
+        private static int ReadFully(Stream stream, byte[] buffer, int count)
+        {
+            int total = 0;
+            int read;
+            while (total < count && (read = stream.Read(buffer, total, count - total)) > 0)
+            {
+                total += read;
+            }
+            return total;
+        }
+
+        /// <summary>
         /// ファイル情報を示すバイト配列からファイル情報クラスを作成する
         /// </summary>
         /// <param name="cryptoStream">暗号化されたソースファイルのストリーム</param>
@@ -246,16 +260,16 @@ namespace SolviTro.Module
             // ソースファイルの該当箇所(ファイル作成時刻、最終アクセス時刻、最終書込み時刻、ファイル名長さ)を
             // MemoryStreamに書き込む
             int headerIndex = 0;
-            headerIndex += cryptoStream.Read(bs, 0, 8);
+            headerIndex += ReadFully(cryptoStream, bs, 8);
             ms.Write(bs, 0, 8);
 
-            headerIndex += cryptoStream.Read(bs, 0, 8);
+            headerIndex += ReadFully(cryptoStream, bs, 8);
             ms.Write(bs, 0, 8);
 
-            headerIndex += cryptoStream.Read(bs, 0, 8);
+            headerIndex += ReadFully(cryptoStream, bs, 8);
             ms.Write(bs, 0, 8);
 
-            headerIndex += cryptoStream.Read(byteLength, 0, 4);
+            headerIndex += ReadFully(cryptoStream, byteLength, 4);
             ms.Write(byteLength, 0, 4);
 
             byte[] encodeBuffer = ms.ToArray();
@@ -282,7 +296,7 @@ namespace SolviTro.Module
 
             // ファイル名を取得
             byte[] name = new byte[fileNameLength];
-            cryptoStream.Read(name, 0, fileNameLength);
+            ReadFully(cryptoStream, name, fileNameLength);
 
             byte[] fileNameBytes = new MemoryStream(name).ToArray();
             for (int i = 0; i < fileNameBytes.Length; i++)
@@ -325,13 +339,13 @@ namespace SolviTro.Module
             using var srcStream = new FileStream(srcFilePath, FileMode.Open, FileAccess.Read);
             // SALTを取得し、それよりキーを作成
             byte[] salt = GetSalt();
-            srcStream.Read(salt, 0, SALT_SIZE);
+            ReadFully(srcStream, salt, SALT_SIZE);
             byte[] key = GetKeyFromPassword(password, salt);
             aesManaged.Key = key;
 
             // initialization Vectorを取得
             byte[] iv = new byte[SALT_SIZE];
-            srcStream.Read(iv, 0, iv.Length);
+            ReadFully(srcStream, iv, iv.Length);
 
             aesManaged.IV = iv;
 
@@ -358,7 +372,7 @@ namespace SolviTro.Module
                 byte[] anotherSaltKeyBytes;
 
                 // 暗号化処理用SALTを取得
-                cryptStream.Read(anotherSalt, 0, SALT_SIZE);
+                ReadFully(cryptStream, anotherSalt, SALT_SIZE);
 
                 // 暗号化処理用の暗号化キーを取得
                 anotherSaltKeyBytes = GetAnotherKeyFromPassword(password, anotherSalt);
@@ -379,14 +393,14 @@ namespace SolviTro.Module
                 if (File.Exists(destFilePath))
                 {
                     _ = MessageBox.Show("復号しようとしているファイルと同名のファイルがあるので処理ができません。");
-                    return;
+                    throw new IOException(destFilePath);
                 }
 
                 //復号
                 byte[] encodeBuffer = new byte[BUFFER_SIZE];
                 while (true)
                 {
-                    int encodeBufferSize = cryptStream.Read(encodeBuffer, 0, encodeBuffer.Length);
+                    int encodeBufferSize = ReadFully(cryptStream, encodeBuffer, encodeBuffer.Length);
 
                     for (int i = 0; i < encodeBufferSize; i++)
                     {

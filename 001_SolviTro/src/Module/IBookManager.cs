@@ -23,7 +23,9 @@ namespace SolviTro.Module
         public IBookManager(string filePath)
         {
             this.csvFilePath = filePath;
-            // If loading fails, only a message box is shown and the constructor still returns.
+            // If loading fails, only a message box is shown and the constructor still returns. A
+            // missing ledger starts empty; one that exists but can't be read stays unloaded, so
+            // that no add overwrites it.
             LoadIBooks();
         }
 
@@ -46,6 +48,8 @@ namespace SolviTro.Module
             catch (Exception ex)
             {
                 MessageBox.Show("業務台帳の読み込み中にエラーが発生しました: " + ex.Message);
+                if (!File.Exists(csvFilePath))
+                    iBooks = new List<ibook>();
             }
         }
 

@@ -163,7 +163,7 @@ namespace SolviTro.Module
             string pattern = @"（([^）]+)）";
             MatchCollection matches = Regex.Matches(input, pattern);
 
-            if (matches.Count >= no && decimal.TryParse(matches[1].Groups[1].Value.Replace(",", ""), out decimal result))
+            if (matches.Count >= no && decimal.TryParse(matches[no - 1].Groups[1].Value.Replace(",", ""), out decimal result))
             {
                 return result;
             }

@@ -36,8 +36,8 @@ namespace SolviTro.Module
             this.xmlFilePath = filePath;
         }
         /// <summary>
-        /// Returns an object whose properties stay null when the 事務所 element or any child is
-        /// missing.
+        /// Returns an object whose properties stay null when the 自社情報 root, its 事務所 element
+        /// or any child is missing.
         /// </summary>
         public CompanyInfo ReadCompanyInfo()
         {
@@ -55,7 +55,7 @@ namespace SolviTro.Module
                     if (xDoc != null)
                     {
                         // 会社情報（事務所情報）を取得
-                        var officeElement = xDoc.Element("自社情報").Element("事務所");
+                        var officeElement = xDoc.Element("自社情報")?.Element("事務所");
 
                         if (officeElement != null)
                         {

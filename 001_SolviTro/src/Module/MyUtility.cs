@@ -49,15 +49,15 @@ namespace SolviTro.Module
                 //IDispatch COM Object MSIME.Japan instantiate
                 objIME = Activator.CreateInstance(Type.GetTypeFromProgID(CLS_MSIME_JAPAN)) as IFELanguage;
                 retValue = 0;
+                //Opening (Set a conversion mode)
+                retValue = objIME.Open();
+                if (retValue != 0)
+                {
+                    //if not get in error Mode.
+                    throw Marshal.GetExceptionForHR(retValue);
+                }
                 if (Dochi == true)
                 {
-                    //Opening (Set a conversion mode)
-                    retValue = objIME.Open();
-                    if (retValue != 0)
-                    {
-                        //if not get in error Mode.
-                        throw Marshal.GetExceptionForHR(retValue);
-                    }
                     //GetPhonetic Hiragana
                     retValue = objIME.GetPhonetic(hirakan, 1, -1, out strResult);
                     if (retValue != 0)
@@ -108,16 +108,15 @@ namespace SolviTro.Module
                 //IDispatch COM Object MSIME.Japan instantiate
                 objIME = Activator.CreateInstance(Type.GetTypeFromProgID(CLS_MSIME_JAPAN)) as IFELanguage;
                 retValue = 0;
+                //Opening (Set a conversion mode)
+                retValue = objIME.Open();
+                if (retValue != 0)
+                {
+                    // Exception handling
+                    throw Marshal.GetExceptionForHR(retValue);
+                }
                 if (toHiragana == true)
                 {
-                    //Opening (Set a conversion mode)
-                    retValue = objIME.Open();
-                    if (retValue != 0)
-                    {
-                        // Exception handling
-                        throw Marshal.GetExceptionForHR(retValue);
-                    }
-
                     // Get Phonetic Hiragana
                     retValue = objIME.GetPhonetic(hirakan, 1, -1, out strResult);
                     if (retValue != 0)
@@ -450,7 +449,7 @@ namespace SolviTro.Module
             {
                 DataGridViewRow row = dataGridView.Rows
                     .Cast<DataGridViewRow>()
-                    .Where(r => r.Cells["番号"].Value.ToString() == employeeCode)
+                    .Where(r => r.Cells["番号"].Value?.ToString() == employeeCode)
                     .FirstOrDefault();
 
                 if (row != null)
@@ -528,6 +527,8 @@ namespace SolviTro.Module
             ("令和", new DateTime(2019, 5, 1)),
             ("平成", new DateTime(1989, 1, 8)),
             ("昭和", new DateTime(1926, 12, 25)),
+            ("大正", new DateTime(1912, 7, 30)),
+            ("明治", new DateTime(1868, 9, 8)),
         };
 
             var eraName = GetEraName(date, eraTable);

@@ -95,7 +95,6 @@ namespace SolviTro.subForm
             dataGridView1.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
             dataGridView1.Size = new System.Drawing.Size(901, 420);
             dataGridView1.TabIndex = 1;
-            dataGridView1.CellDoubleClick += dataGridView1_DoubleClick;
             dataGridView1.DoubleClick += dataGridView1_DoubleClick;
             // 
             // KCD

@@ -94,9 +94,8 @@ namespace SolviTro.subForm
         private void dataGridView1_DoubleClick(object sender, EventArgs e)
         {
 
-            // Rows whose name cell is null are ignored. A DBNull name passes this check and then
-            // fails the string cast.
-            if ((string)dataGridView1.CurrentRow.Cells[1].Value == null)
+            // Rows whose name cell is null or DBNull are ignored.
+            if (dataGridView1.CurrentRow.Cells[1].Value as string == null)
             {
                 return;
             }
