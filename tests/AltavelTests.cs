@@ -342,14 +342,14 @@ namespace Tests
                 Console.SetOut(output);
                 try
                 {
-                    Click(main, "menuItem3");
+                    Click(main, "menuItemDonate");
                 }
                 finally
                 {
                     Console.SetOut(console);
                 }
                 Assert.Contains("http://www.donate.example/en/contrib.htm", output.ToString());
-                Assert.StartsWith("About", Dialogs.Answer(() => Click(main, "menuItem8"), Ok)[0]);
+                Assert.StartsWith("About", Dialogs.Answer(() => Click(main, "menuItemAbout"), Ok)[0]);
 
                 Assert.Contains("Are you sure ?", Dialogs.Answer(() => tray.MenuItems[3].PerformClick(), Yes)[0]);
                 Assert.True(main.IsDisposed);

@@ -17,7 +17,7 @@ namespace Altavel
 	{
 		private const string ALTAVEL_LABEL = "ALTAVEL";
 		private System.Windows.Forms.MainMenu AltaVelMenu;
-		private System.Windows.Forms.MenuItem menuItem1;
+		private System.Windows.Forms.MenuItem menuItemFile;
 		private System.Windows.Forms.TreeView treeView1;
 		private System.Windows.Forms.MenuItem menuItem5;
 		private System.Windows.Forms.ContextMenu HierarchyMenu;
@@ -38,10 +38,10 @@ namespace Altavel
 		private System.Windows.Forms.MenuItem menuItemExportIE;
 		private System.Windows.Forms.SaveFileDialog saveFileDialog1;
 		private System.Windows.Forms.OpenFileDialog openFileDialog1;
-		private System.Windows.Forms.MenuItem menuItem2;
-		private System.Windows.Forms.MenuItem menuItem3;
+		private System.Windows.Forms.MenuItem menuItemHelp;
+		private System.Windows.Forms.MenuItem menuItemDonate;
 		private System.Windows.Forms.MenuItem menuItem7;
-		private System.Windows.Forms.MenuItem menuItem8;
+		private System.Windows.Forms.MenuItem menuItemAbout;
 		private System.Windows.Forms.MenuItem menuItem10;
 		private System.Windows.Forms.MenuItem menuItemDisconnect;
 		private System.Windows.Forms.MenuItem menuItemExit;
@@ -153,7 +153,7 @@ namespace Altavel
 			this.components = new System.ComponentModel.Container();
 			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(AltaVelMain));
 			this.AltaVelMenu = new System.Windows.Forms.MainMenu();
-			this.menuItem1 = new System.Windows.Forms.MenuItem();
+			this.menuItemFile = new System.Windows.Forms.MenuItem();
 			this.menuItemConnect = new System.Windows.Forms.MenuItem();
 			this.menuItemDisconnect = new System.Windows.Forms.MenuItem();
 			this.menuItem5 = new System.Windows.Forms.MenuItem();
@@ -173,10 +173,10 @@ namespace Altavel
 			this.menuItemSortDate = new System.Windows.Forms.MenuItem();
 			this.menuItemSortHits = new System.Windows.Forms.MenuItem();
 			this.menuItemSortPreferred = new System.Windows.Forms.MenuItem();
-			this.menuItem2 = new System.Windows.Forms.MenuItem();
-			this.menuItem3 = new System.Windows.Forms.MenuItem();
+			this.menuItemHelp = new System.Windows.Forms.MenuItem();
+			this.menuItemDonate = new System.Windows.Forms.MenuItem();
 			this.menuItem7 = new System.Windows.Forms.MenuItem();
-			this.menuItem8 = new System.Windows.Forms.MenuItem();
+			this.menuItemAbout = new System.Windows.Forms.MenuItem();
 			this.treeView1 = new System.Windows.Forms.TreeView();
 			this.HierarchyMenu = new System.Windows.Forms.ContextMenu();
 			this.menuItemCut = new System.Windows.Forms.MenuItem();
@@ -198,14 +198,14 @@ namespace Altavel
 			// AltaVelMenu
 			// 
 			this.AltaVelMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-																					  this.menuItem1,
+																					  this.menuItemFile,
 																					  this.menuItemView,
-																					  this.menuItem2});
+																					  this.menuItemHelp});
 			// 
-			// menuItem1
+			// menuItemFile
 			// 
-			this.menuItem1.Index = 0;
-			this.menuItem1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+			this.menuItemFile.Index = 0;
+			this.menuItemFile.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					  this.menuItemConnect,
 																					  this.menuItemDisconnect,
 																					  this.menuItem5,
@@ -215,7 +215,7 @@ namespace Altavel
 																					  this.menuItemExport,
 																					  this.menuItem10,
 																					  this.menuItemExit});
-			this.menuItem1.Text = "File";
+			this.menuItemFile.Text = "File";
 			// 
 			// menuItemConnect
 			// 
@@ -338,31 +338,31 @@ namespace Altavel
 			this.menuItemSortPreferred.Text = "By Preferred";
 			this.menuItemSortPreferred.Click += new System.EventHandler(this.menuItemSortPreferred_Click);
 			// 
-			// menuItem2
+			// menuItemHelp
 			// 
-			this.menuItem2.Index = 2;
-			this.menuItem2.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-																					  this.menuItem3,
+			this.menuItemHelp.Index = 2;
+			this.menuItemHelp.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																					  this.menuItemDonate,
 																					  this.menuItem7,
-																					  this.menuItem8});
-			this.menuItem2.Text = "?";
+																					  this.menuItemAbout});
+			this.menuItemHelp.Text = "?";
 			// 
-			// menuItem3
+			// menuItemDonate
 			// 
-			this.menuItem3.Index = 0;
-			this.menuItem3.Text = "Donate";
-			this.menuItem3.Click += new System.EventHandler(this.menuItem3_Click);
+			this.menuItemDonate.Index = 0;
+			this.menuItemDonate.Text = "Donate";
+			this.menuItemDonate.Click += new System.EventHandler(this.menuItemDonate_Click);
 			// 
 			// menuItem7
 			// 
 			this.menuItem7.Index = 1;
 			this.menuItem7.Text = "-";
 			// 
-			// menuItem8
+			// menuItemAbout
 			// 
-			this.menuItem8.Index = 2;
-			this.menuItem8.Text = "About";
-			this.menuItem8.Click += new System.EventHandler(this.menuItem8_Click);
+			this.menuItemAbout.Index = 2;
+			this.menuItemAbout.Text = "About";
+			this.menuItemAbout.Click += new System.EventHandler(this.menuItemAbout_Click);
 			// 
 			// treeView1
 			// 
@@ -558,7 +558,7 @@ namespace Altavel
 				m_NodeToDelete.Clear();
 				Build();
 				Sort();
-				Refresh();
+				RefreshMenu();
 
 				waitForm.Close();
 
@@ -839,7 +839,7 @@ namespace Altavel
 
 		private void AltaVelMain_Load(object sender, System.EventArgs e)
 		{
-			Refresh();
+			RefreshMenu();
 		}
 
 		private void menuItemSave_Click(object sender, System.EventArgs e)
@@ -890,15 +890,15 @@ namespace Altavel
 			}
 			if (book.MessageId.Length == 0)
 			{
-				String WebAdress = string.Empty;
+				String messageId = string.Empty;
 				string user = m_user + "@gmail.com";
 				// The account address is used as both sender and recipient. The label name plus
 				// the current tick count keeps each created message distinct.
-				GBookmark.Create(mail, user, user, string.Empty, string.Empty, ALTAVEL_LABEL + System.DateTime.Now.Ticks, false, book.ToXml(), ref WebAdress);
-				if (WebAdress.Length > 0)
+				GBookmark.Create(mail, user, user, string.Empty, string.Empty, ALTAVEL_LABEL + System.DateTime.Now.Ticks, false, book.ToXml(), ref messageId);
+				if (messageId.Length > 0)
 				{
-					GBookmark.ApplyLabel(mail, ALTAVEL_LABEL, WebAdress);
-					book.MessageId = WebAdress;
+					GBookmark.ApplyLabel(mail, ALTAVEL_LABEL, messageId);
+					book.MessageId = messageId;
 					book.Modified = false;
 					return true;	
 				}
@@ -925,13 +925,13 @@ namespace Altavel
 		/// Visits nodes in the same order but stops at the first node for which fnApply returns
 		/// false.
 		/// </summary>
-		private bool LookupTreeView2(TreeNode node, LookupDelegate fnApply, object obj)
+		private bool LookupTreeViewUntilFalse(TreeNode node, LookupDelegate fnApply, object obj)
 		{
 			if (!fnApply(node, obj))
 				return false;
 			foreach (TreeNode n in node.Nodes)
 			{
-				if (!LookupTreeView2(n, fnApply, obj))
+				if (!LookupTreeViewUntilFalse(n, fnApply, obj))
 					return false;
 			}
 			return true;
@@ -1028,9 +1028,7 @@ namespace Altavel
 		}
 
 		/// <summary>
-		/// Indices match HierarchyMenu: 0 Cut, 1 Copy, 2 Paste, 4 New category, 6 New bookmark, 8
-		/// Properties, 10 Remove. The odd indices are separators. Paste is available only while
-		/// something is held.
+		/// Paste is available only while something is held.
 		/// </summary>
 		private void HierarchyMenu_Popup(object sender, System.EventArgs e)
 		{
@@ -1041,39 +1039,39 @@ namespace Altavel
 				{
 					if (book.IsBookmark)
 					{
-						this.HierarchyMenu.MenuItems[0].Enabled = true;
-						this.HierarchyMenu.MenuItems[1].Enabled = true;
-						this.HierarchyMenu.MenuItems[2].Enabled = m_bookHold != null;
-						this.HierarchyMenu.MenuItems[4].Enabled = false;
-						this.HierarchyMenu.MenuItems[6].Enabled = false;
-						this.HierarchyMenu.MenuItems[8].Enabled = true;
-						this.HierarchyMenu.MenuItems[10].Enabled = true;
+						this.menuItemCut.Enabled = true;
+						this.menuItemCopy.Enabled = true;
+						this.menuItemPaste.Enabled = m_bookHold != null;
+						this.menuItemNewHierarchy.Enabled = false;
+						this.menuItemNewBook.Enabled = false;
+						this.menuItemProperties.Enabled = true;
+						this.menuItemRemoveHierarchy.Enabled = true;
 					}
 					else
 					{
-						this.HierarchyMenu.MenuItems[0].Enabled = false;
-						this.HierarchyMenu.MenuItems[1].Enabled = false;
-						this.HierarchyMenu.MenuItems[2].Enabled = m_bookHold != null;
-						this.HierarchyMenu.MenuItems[4].Enabled = true;
-						this.HierarchyMenu.MenuItems[6].Enabled = true;
-						this.HierarchyMenu.MenuItems[8].Enabled = true;
+						this.menuItemCut.Enabled = false;
+						this.menuItemCopy.Enabled = false;
+						this.menuItemPaste.Enabled = m_bookHold != null;
+						this.menuItemNewHierarchy.Enabled = true;
+						this.menuItemNewBook.Enabled = true;
+						this.menuItemProperties.Enabled = true;
 						// A folder that still has children cannot be removed from this menu.
 						if (treeView1.SelectedNode.Nodes.Count > 0)
-							this.HierarchyMenu.MenuItems[10].Enabled = false;
+							this.menuItemRemoveHierarchy.Enabled = false;
 						else
-							this.HierarchyMenu.MenuItems[10].Enabled = true;
+							this.menuItemRemoveHierarchy.Enabled = true;
 					}
 				}
 			}
 			else
 			{
-				this.HierarchyMenu.MenuItems[0].Enabled = false;
-				this.HierarchyMenu.MenuItems[1].Enabled = false;
-				this.HierarchyMenu.MenuItems[2].Enabled = m_bookHold != null;
-				this.HierarchyMenu.MenuItems[4].Enabled = true;
-				this.HierarchyMenu.MenuItems[6].Enabled = true;
-				this.HierarchyMenu.MenuItems[8].Enabled = false;
-				this.HierarchyMenu.MenuItems[10].Enabled = false;
+				this.menuItemCut.Enabled = false;
+				this.menuItemCopy.Enabled = false;
+				this.menuItemPaste.Enabled = m_bookHold != null;
+				this.menuItemNewHierarchy.Enabled = true;
+				this.menuItemNewBook.Enabled = true;
+				this.menuItemProperties.Enabled = false;
+				this.menuItemRemoveHierarchy.Enabled = false;
 			}
 		}
 		 
@@ -1089,7 +1087,7 @@ namespace Altavel
 			InternetExplorer IE;
 			IE = new InternetExplorerClass();
 			object o1 = string.Empty;
-			object o2 = (object)sURL;
+			object o2 = sURL;
 
 			if( (IE != null) )
 			{
@@ -1102,7 +1100,7 @@ namespace Altavel
 		/// <summary>
 		/// Most File and Sort items are enabled only while both user and password are set.
 		/// </summary>
-		private void Refresh()
+		private void RefreshMenu()
 		{
 			this.menuItemConnect.Enabled = true;
 			this.menuItemExit.Enabled = true;
@@ -1167,7 +1165,7 @@ namespace Altavel
 			// Each node's XML is written on its own line inside one <export> element. The text
 			// import reads back the <bookmark> elements.
 			StreamWriter sw = null;
-			bool error = true;
+			bool success = true;
 			try
 			{				
 				sw = File.CreateText(this.saveFileDialog1.FileName);
@@ -1180,7 +1178,7 @@ namespace Altavel
 			}
 			catch(Exception)
 			{
-				error = false;
+				success = false;
 			}
 			finally
 			{
@@ -1191,7 +1189,7 @@ namespace Altavel
 
 			RefreshTrayMenu(true);
 
-			if (error)
+			if (success)
 				MessageBox.Show("Export successful", "GMail Bookmark");
 			else
 				MessageBox.Show("Error occurs during export", "GMail Bookmark");
@@ -1218,7 +1216,7 @@ namespace Altavel
 			xml.XmlResolver = null;
 
 			ArrayList manager = new ArrayList();
-			bool error = true;
+			bool success = true;
 			try
 			{
 				while (xml.Read()) 
@@ -1242,7 +1240,7 @@ namespace Altavel
 			}
 			catch(Exception)
 			{
-				error = false;
+				success = false;
 			}
 			finally
 			{
@@ -1256,7 +1254,7 @@ namespace Altavel
 			waitForm.Close();
 			RefreshTrayMenu(true);
 
-			if (error)
+			if (success)
 				MessageBox.Show("Import successful", "GMail Bookmark");
 			else
 				MessageBox.Show("Error occurs during import", "GMail Bookmark");
@@ -1318,12 +1316,12 @@ namespace Altavel
 		}
 
 
-		private void menuItem3_Click(object sender, System.EventArgs e)
+		private void menuItemDonate_Click(object sender, System.EventArgs e)
 		{
 			AltaVelMain.IEOpenURL("http://www.donate.example/en/contrib.htm");
 		}
 
-		private void menuItem8_Click(object sender, System.EventArgs e)
+		private void menuItemAbout_Click(object sender, System.EventArgs e)
 		{
 			About frm = new About();
 			frm.ShowDialog();
@@ -1402,7 +1400,7 @@ namespace Altavel
 			return result;
 		}
 		/// <summary>
-		/// Pending deletions count as a change. IsNodeModified returns false for a modified book,
+		/// Pending deletions count as a change. IsNodeUnmodified returns false for a modified book,
 		/// so a stopped walk means something changed. A node without a Tag is treated as unchanged.
 		/// </summary>
 		private bool IsProjectModified()
@@ -1411,12 +1409,12 @@ namespace Altavel
 				return true;
 			foreach (TreeNode node in treeView1.Nodes)
 			{
-				if (!LookupTreeView2(node, new LookupDelegate(this.IsNodeModified), null))
+				if (!LookupTreeViewUntilFalse(node, new LookupDelegate(this.IsNodeUnmodified), null))
 					return true;
 			}
 			return false;
 		}
-		private bool IsNodeModified(TreeNode node, object obj)
+		private bool IsNodeUnmodified(TreeNode node, object obj)
 		{
 			Bookmark book = (Bookmark)node.Tag;
 
@@ -1436,7 +1434,7 @@ namespace Altavel
 				treeView1.Nodes.Clear();
 				m_NodeToDelete.Clear();
 				m_bookHold = null;
-				Refresh();
+				RefreshMenu();
 			}
 		}
 
@@ -1664,18 +1662,18 @@ namespace Altavel
 					newbook.Hierarchy = "[" + node.Text + "]" + newbook.Hierarchy;
 				// The pasted node always uses the bookmark image (1), even when the held entry is
 				// a folder.
-				TreeNode node_parent = new TreeNode(newbook.Title, 1, 1);
-				node_parent.Tag = newbook;
+				TreeNode newnode = new TreeNode(newbook.Title, 1, 1);
+				newnode.Tag = newbook;
 
 				if (parent != null)
 				{
-					parent.Nodes.Add(node_parent);
+					parent.Nodes.Add(newnode);
 					Sort();
 					parent.Expand();
 				}
 				else
 				{
-					treeView1.Nodes.Add(node_parent);
+					treeView1.Nodes.Add(newnode);
 					Sort();
 					treeView1.ExpandAll();
 				}
