@@ -22,7 +22,7 @@ namespace SolviTro.Module
         {
             get
             {
-                return AppDomain.CurrentDomain.BaseDirectory + "\\" + _fILE_NAME;
+                return AppDomain.CurrentDomain.BaseDirectory + "\\" + CSV_FILE_NAME;
             }
         }
 
@@ -34,7 +34,7 @@ namespace SolviTro.Module
         public string str検索時間 { get; set; }
         public List<string> lst住所リスト { get; set; }
 
-        private const string _fILE_NAME = "KEN_ALL.CSV";
+        private const string CSV_FILE_NAME = "KEN_ALL.CSV";
 
         public void GetAddressList(string Code郵便番号)
         {

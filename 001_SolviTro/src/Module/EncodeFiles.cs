@@ -249,7 +249,7 @@ namespace SolviTro.Module
         /// <param name="cryptoStream">暗号化されたソースファイルのストリーム</param>
         /// <param name="key">暗号化解除キー</param>
         /// <returns>ファイル情報</returns>
-        private static DecodeFileInfo GetDeccodeFileInfo(CryptoStream cryptoStream, byte[] key)
+        private static DecodeFileInfo GetDecodeFileInfo(CryptoStream cryptoStream, byte[] key)
         {
             DecodeFileInfo fi = new DecodeFileInfo();
             // ファイル作成時刻、最終アクセス時刻、最終書込み時刻、ファイル名長さ
@@ -313,7 +313,7 @@ namespace SolviTro.Module
         {
             try
             {
-                DecodeFile2(srcFilePath, destFolderPath, password);
+                DecodeFileOrThrow(srcFilePath, destFolderPath, password);
                 return true;
             }
             catch
@@ -328,7 +328,7 @@ namespace SolviTro.Module
         /// <param name="srcFilePath">復号するファイルのパス</param>
         /// <param name="destFolderPath">復号されたファイルを書き込むフォルダのパス</param>
         /// <param name="password">パスワード</param>
-        private static void DecodeFile2(string srcFilePath, string destFolderPath, string password)
+        private static void DecodeFileOrThrow(string srcFilePath, string destFolderPath, string password)
         {
             using var aesManaged = new AesManaged();
             aesManaged.KeySize = KEY_SIZE;
@@ -378,7 +378,7 @@ namespace SolviTro.Module
                 anotherSaltKeyBytes = GetAnotherKeyFromPassword(password, anotherSalt);
 
                 // ファイル情報を取得
-                decodeFileInfo = GetDeccodeFileInfo(cryptStream, anotherSaltKeyBytes);
+                decodeFileInfo = GetDecodeFileInfo(cryptStream, anotherSaltKeyBytes);
                 string decodeFileName = decodeFileInfo.FileName;
                 if (string.IsNullOrEmpty(decodeFileName)
                     || decodeFileName != Path.GetFileName(decodeFileName)

@@ -345,7 +345,7 @@ namespace SolviTro.Module
                 // NumericUpDownの値をクリア
                 if (hControl is NumericUpDown dv)
                 {
-                    dv.Value = Convert.ToDecimal(0);
+                    dv.Value = 0;
                     dv.Text = "";
                 }
             }

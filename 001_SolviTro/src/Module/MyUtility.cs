@@ -48,7 +48,6 @@ namespace SolviTro.Module
             {
                 //IDispatch COM Object MSIME.Japan instantiate
                 objIME = Activator.CreateInstance(Type.GetTypeFromProgID(CLS_MSIME_JAPAN)) as IFELanguage;
-                retValue = 0;
                 //Opening (Set a conversion mode)
                 retValue = objIME.Open();
                 if (retValue != 0)
@@ -107,7 +106,6 @@ namespace SolviTro.Module
             {
                 //IDispatch COM Object MSIME.Japan instantiate
                 objIME = Activator.CreateInstance(Type.GetTypeFromProgID(CLS_MSIME_JAPAN)) as IFELanguage;
-                retValue = 0;
                 //Opening (Set a conversion mode)
                 retValue = objIME.Open();
                 if (retValue != 0)
@@ -223,12 +221,7 @@ namespace SolviTro.Module
         //フォルダかどうか
         public static bool isFolder(string filepath)
         {
-            bool flg = false;
-            if (Directory.Exists(filepath))
-            {
-                flg = true;
-            }
-            return flg;
+            return Directory.Exists(filepath);
         }
 
         // フォルダ選択ダイアログを開くメソッド
@@ -316,15 +309,14 @@ namespace SolviTro.Module
             try
             {
                 string fileName = Path.GetFileName(sourceFilePath);
-                string extension = Path.GetExtension(fileName);
                 // 現在の日付を取得
                 string dateStr = DateTime.Now.ToString("yyyyMMdd");
 
                 // 変更後のファイル名を作成
-                string fileNameWithoutExtension = dateStr + "_" + fileName;
+                string newFileName = dateStr + "_" + fileName;
 
                 // 新しいファイルパスを生成
-                string newFilePath = Path.Combine(destinationDirectory, fileNameWithoutExtension);
+                string newFilePath = Path.Combine(destinationDirectory, newFileName);
 
                 using (var sourceStream = new FileStream(sourceFilePath, FileMode.Open, FileAccess.Read, FileShare.Read, 4096, true))
                 using (var destinationStream = new FileStream(newFilePath, FileMode.Create, FileAccess.Write, FileShare.None, 4096, true))
@@ -442,14 +434,14 @@ namespace SolviTro.Module
             return sum;
         }
 
-        public static void SelectRowByNo(DataGridView dataGridView, string employeeCode)
+        public static void SelectRowByNo(DataGridView dataGridView, string no)
         {
             // 番号が一致する行を見つける
             if (dataGridView.Rows.Count > 0)
             {
                 DataGridViewRow row = dataGridView.Rows
                     .Cast<DataGridViewRow>()
-                    .Where(r => r.Cells["番号"].Value?.ToString() == employeeCode)
+                    .Where(r => r.Cells["番号"].Value?.ToString() == no)
                     .FirstOrDefault();
 
                 if (row != null)
@@ -679,24 +671,22 @@ namespace SolviTro.Module
 
         public static String ConvertKai(string input)
         {
-            var inputStr = input.ToString();
-
-            if (inputStr.Contains("-"))
+            if (input.Contains("-"))
             {
                 return "";
             }
-            if(inputStr.Contains("－"))
+            if(input.Contains("－"))
             {
                 return "";
             }
 
-            if (inputStr.ToString() == "1")
+            if (input == "1")
             {
                 return "平屋建";
             }
-            else if (int.TryParse(inputStr, out int kaisu) && kaisu > 1)
+            else if (int.TryParse(input, out int kaisu) && kaisu > 1)
             {
-                return inputStr + "階建";
+                return input + "階建";
             }
             else
             {
@@ -706,24 +696,22 @@ namespace SolviTro.Module
 
         public static String ConvertKaiSokuryou(string input)
         {
-            var inputStr = input.ToString();
-
-            if (inputStr.Contains("-"))
+            if (input.Contains("-"))
             {
                 return "";
             }
-            if (inputStr.Contains("－"))
+            if (input.Contains("－"))
             {
                 return "";
             }
 
-            if (inputStr.ToString() == "1")
+            if (input == "1")
             {
                 return "1F";
             }
-            else if (int.TryParse(inputStr, out int kaisu) && kaisu > 1)
+            else if (int.TryParse(input, out int kaisu) && kaisu > 1)
             {
-                return inputStr + "F";
+                return input + "F";
             }
             else
             {

@@ -64,12 +64,12 @@ namespace SolviTro.subForm
             dataGridView1.DefaultCellStyle.Font = new System.Drawing.Font("メイリオ", 10);
             //ミリオン対策１ついかここから
             //typeof是クラスの名前を参照するという働きなんだそうです
-            System.Reflection.PropertyInfo dgv = typeof(System.Windows.Forms.DataGridView).GetProperty(
+            System.Reflection.PropertyInfo doubleBuffered = typeof(System.Windows.Forms.DataGridView).GetProperty(
                 "DoubleBuffered",
                 System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 
             // DataGridViewのDoubleBufferedプロパティにtrueを設定
-            dgv.SetValue(this.dataGridView1, true, null);
+            doubleBuffered.SetValue(this.dataGridView1, true, null);
             //ミリオン対策１ついかここまで
 
             //EXCELファイル指定
@@ -208,10 +208,6 @@ namespace SolviTro.subForm
                 ExcelWorksheet workSheet = excelPackage.Workbook.Worksheets["顧客"];
                 int intRow = 0;
                 int intColumn = 0;
-                int intOldRowCount = 0;
-                DataGridView dgv1 = null;
-
-                dgv1 = this.dataGridView1;
                 // Value.ToString() needs a non-null name, so a row with an empty name throws here.
                 string strName = dataGridView1.CurrentRow.Cells[1].Value.ToString();
 
@@ -232,9 +228,8 @@ namespace SolviTro.subForm
                 {
                     // The mark is only written to the in-memory package until this save. Choosing
                     // No discards it when the package is disposed.
-                    string path = _excelBaseFileName;
                     //指定のexcelファイルを保存する
-                    excelPackage.SaveAs(new FileInfo(path));
+                    excelPackage.SaveAs(new FileInfo(_excelBaseFileName));
 
                     // Reload after the save so the marked row drops out of the grid and the count
                     // label.
@@ -242,7 +237,7 @@ namespace SolviTro.subForm
 
                     // This moves to the grid row at index KCD - 1. Once the deleted row is gone
                     // that index can point to a different customer, and KCD 0 gives index -1.
-                    if (intRow - 1 < dgv1.RowCount)
+                    if (intRow - 1 < dataGridView1.RowCount)
                     {
                         dataGridView1.CurrentCell = dataGridView1[0, intRow - 1];
                     }
@@ -268,11 +263,11 @@ namespace SolviTro.subForm
                 ExcelWorksheet worksheet = excelPackage.Workbook.Worksheets["顧客"];
                 // Dimension spans the used range of the sheet. The loops below take their bounds
                 // from its end row and end column.
-                ExcelAddressBase excel = worksheet.Dimension;
+                ExcelAddressBase dimension = worksheet.Dimension;
 
                 //最大行列の取得
-                iMRow = excel.End.Row;
-                iMCol = excel.End.Column;
+                iMRow = dimension.End.Row;
+                iMCol = dimension.End.Column;
 
                 //行列の数だけ読込
                 _dtKokyaku.Columns.Add("KCD", typeof(int));
